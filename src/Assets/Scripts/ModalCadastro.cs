@@ -1,0 +1,10 @@
+public enum ModalCadastro
+{
+    none,
+    nascimento,
+    profissao,
+    pais,
+    estado,
+    cidade,
+    sexo
+}

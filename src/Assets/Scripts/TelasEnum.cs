@@ -1,0 +1,10 @@
+public enum TelasEnum
+{
+    Abertura,
+    Categorias,
+    Perguntas,
+    Resultados,
+    Creditos,
+    Login,
+    Cadastro
+}

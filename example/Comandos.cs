@@ -11,6 +11,19 @@ public static class Comandos
     /// <summary>Executa uma linha; devolve quantos segundos esperar antes da próxima.</summary>
     public static float Executa(string linha)
     {
+        try
+        {
+            return Acao(linha);
+        }
+        catch (Exception e)
+        {
+            Debug.Log(e);
+            return 0;
+        }
+    }
+
+    private static float Acao(string linha)
+    {
         string[] partes = linha.Trim().Split(' ', 2);
         string resto = partes.Length > 1 ? partes[1] : string.Empty;
         switch (partes[0])
@@ -36,10 +49,10 @@ public static class Comandos
         return 0;
     }
 
-    /// <summary>Clica no botão ativo e habilitado cujo nome ou rótulo é NOME.</summary>
+    /// <summary>Clica no botão ativo e habilitado cujo nome ou rótulo é NOME; o de cima, se houver mais de um.</summary>
     public static bool Clica(string nome)
     {
-        Button botao = Ativos<Button>().FirstOrDefault(b => b.interactable && (b.name == nome || Rotulo(b) == nome));
+        Button botao = Ativos<Button>().LastOrDefault(b => b.interactable && (b.name == nome || Rotulo(b) == nome));
         if (botao == null)
         {
             Console.WriteLine("Botão não encontrado: " + nome);

@@ -611,6 +611,7 @@ public class GameController : MonoBehaviour
 		UsuarioValidado = false;
 		ErroNoServidor = false;
 		_telaLogin.LimparCampos ();
+		GetXmlController ().RecarregaArquivosCadastro ();
 		SetaTela (TelasEnum.Login);
 	}
 

@@ -23,3 +23,30 @@ public class VLibTestes
         Assert.False("maria@".IsValidEmail());
     }
 }
+
+public class XmlTestes
+{
+    [Fact]
+    public void ReadXmlStringDevolveOsCamposEmOrdem()
+    {
+        string[] campos = "<ArrayOfString><string>OK</string><string>12</string><string>abc</string></ArrayOfString>".ReadXmlString();
+
+        Assert.Equal(new[] { "OK", "12", "abc" }, campos);
+        Assert.Null(string.Empty.ReadXmlString());
+    }
+
+    [Fact]
+    public void XmlHelperCriaECarregaOArquivo()
+    {
+        string pasta = System.IO.Directory.CreateTempSubdirectory("xmlhelper").FullName + "/sub/";
+        string lido = string.Empty;
+
+        XmlHelper.CreateXML(pasta, "a.xml", "um");
+        XmlHelper.CreateXML(pasta, "a.xml", "dois");
+
+        Assert.True(XmlHelper.LoadXML(pasta + "a.xml", ref lido));
+        Assert.Equal("dois", lido);
+        Assert.False(XmlHelper.LoadXML(pasta + "b.xml", ref lido));
+        System.IO.Directory.Delete(pasta + "..", true);
+    }
+}

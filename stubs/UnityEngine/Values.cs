@@ -148,29 +148,17 @@ namespace UnityEngine
     public enum FontStyle
     {
         Normal,
-        Bold,
-        Italic,
-        BoldAndItalic
+        Italic
     }
 
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleLeft
     }
 
     public enum RuntimePlatform
     {
         LinuxPlayer,
-        WindowsPlayer,
-        OSXPlayer,
         Android,
         IPhonePlayer
     }

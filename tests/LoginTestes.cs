@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using V_Lib;
@@ -90,6 +91,7 @@ public class LoginTestes
     {
         using Jogo jogo = new Jogo();
         jogo.AbreLogin();
+        jogo.Cadastra("bia@exemplo.com", "segredo1");
         jogo.Clica("BtCadastro");
         string[] esperados =
         {
@@ -121,8 +123,11 @@ public class LoginTestes
                 jogo.Clica("BtDataNascimentoDone");
             }
         }
+        jogo.Digita("ifConfSenha", "segredo2");
+        jogo.Clica("BtCadastrar");
         jogo.Roda(1);
-        Assert.DoesNotContain("<Usuario>", File.ReadAllText(jogo.Banco));
+        Assert.EndsWith("Erro: O e-mail já está cadastrado" + Environment.NewLine, jogo.Log);
+        Assert.Single(Regex.Matches(File.ReadAllText(jogo.Banco), "<Usuario>"));
     }
 
     [Fact]

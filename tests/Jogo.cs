@@ -115,7 +115,8 @@ public sealed class Jogo : IDisposable
         Assert.True(Comandos.Digita(campo, texto), "Sem o campo " + campo);
     }
 
-    public void Cadastra(string email, string senha)
+    /// <summary>Abre o cadastro e preenche os campos de texto.</summary>
+    public void PreencheCadastro(string email, string senha)
     {
         Clica("BtCadastro");
         Digita("ifEmail", email);
@@ -123,6 +124,11 @@ public sealed class Jogo : IDisposable
         Digita("ifConfSenha", senha);
         Digita("ifNome", "Ana");
         Digita("ifSobrenome", "Souza");
+    }
+
+    public void Cadastra(string email, string senha)
+    {
+        PreencheCadastro(email, senha);
         Clica("BtCadastrar");
         Ate(() => Ativo("Login"));
     }

@@ -61,12 +61,7 @@ public class LoginTestes
     {
         using Jogo jogo = new Jogo();
         jogo.AbreLogin();
-        jogo.Clica("BtCadastro");
-        jogo.Digita("ifEmail", "bia@exemplo.com");
-        jogo.Digita("ifSenha", "segredo2");
-        jogo.Digita("ifConfSenha", "segredo2");
-        jogo.Digita("ifNome", "Bia");
-        jogo.Digita("ifSobrenome", "Lima");
+        jogo.PreencheCadastro("bia@exemplo.com", "segredo2");
         Escolhe(jogo, "BtSexo", "Masculino");
         jogo.Clica("BtDataNascimento");
         jogo.Digita("ifDia", "15");

@@ -277,7 +277,7 @@ namespace UnityEngine
     {
         private static readonly List<GameObject> _cena = new List<GameObject>();
         internal static readonly List<Coroutine> corrotinas = new List<Coroutine>();
-        private static readonly Dictionary<string, MethodInfo> _mensagens = new Dictionary<string, MethodInfo>();
+        private static readonly Dictionary<(Type, string), MethodInfo> _mensagens = new Dictionary<(Type, string), MethodInfo>();
         internal static int pendentes;
 
         /// <summary>Os objetos vivos da cena carregada, na ordem da hierarquia.</summary>
@@ -371,7 +371,7 @@ namespace UnityEngine
 
         private static void Chama(MonoBehaviour m, string mensagem)
         {
-            string chave = m.GetType().FullName + "." + mensagem;
+            (Type, string) chave = (m.GetType(), mensagem);
             if (!_mensagens.TryGetValue(chave, out MethodInfo metodo))
             {
                 metodo = m.GetType().GetMethod(mensagem, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);

@@ -601,6 +601,7 @@ public class EscreveCadastro : MonoBehaviour
 
         //Crio um novo objeto sempre que um usuario novo é chamado pelo formulário
         usuarioDados = new Usuario { PaisId = 0 }; //país orig
+        _modal = ModalCadastro.none; //Nenhum modal de pesquisa aberto no formulário novo
 
         ifEmail.text = String.Empty;
         ifSenha.text = String.Empty;

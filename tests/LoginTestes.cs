@@ -79,12 +79,9 @@ public class LoginTestes
         Assert.Contains("<DataNascimento>" + nascimento.ToString("yyyy-MM-dd") + "T00:00:00</DataNascimento>", banco);
         Assert.Contains("<Sexo>Masculino</Sexo><ProfissaoId>3</ProfissaoId><PaisId>0</PaisId><EstadoId>2</EstadoId><CidadeId>5</CidadeId>", banco.Replace(" ", "").Replace("\n", "").Replace("\r", ""));
 
-        jogo.PreencheCadastro("caio@exemplo.com", "segredo3");
-        jogo.Roda(0.1f);
+        jogo.Cadastra("caio@exemplo.com", "segredo3");
         EscreveCadastro cadastro = jogo.Tela<EscreveCadastro>();
         Assert.Equal("Profissão Estado Cidade", cadastro.txtProfissao.text + " " + cadastro.txtUF.text + " " + cadastro.txtCidade.text);
-        jogo.Clica("BtCadastrar");
-        jogo.Ate(() => jogo.Ativo("Login"));
         Assert.DoesNotContain("Exception", jogo.Log);
         Assert.DoesNotMatch("<(ProfissaoId|EstadoId|CidadeId)>", File.ReadAllText(jogo.Banco).Split("caio@exemplo.com")[1]);
         jogo.Entra("bia@exemplo.com", "segredo2");

@@ -136,7 +136,7 @@ public class LoginTestes
     {
         using Jogo jogo = new Jogo();
         jogo.AbreLogin();
-        jogo.Clica("BtCadastro");
+        jogo.PreencheCadastro("davi@exemplo.com", "segredo4");
         EscreveCadastro cadastro = jogo.Tela<EscreveCadastro>();
 
         jogo.Clica("BtPais");
@@ -160,6 +160,17 @@ public class LoginTestes
         Assert.EndsWith("Não há arquivos que combinem com a pesquisa" + Environment.NewLine, jogo.Log);
         jogo.Clica("BtFecharPesquisa");
         Assert.False(cadastro.modalPesquisa.gameObject.activeSelf);
+
+        Escolhe(jogo, "BtCidade", "Campinas");
+        Escolhe(jogo, "BtUF", "Rio de Janeiro");
+        Assert.Null(cadastro.usuarioDados.CidadeId);
+        Escolhe(jogo, "BtCidade", "Niterói");
+        Escolhe(jogo, "BtPais", "Portugal");
+        jogo.Clica("BtCadastrar");
+        jogo.Ate(() => jogo.Ativo("Login"));
+        string banco = File.ReadAllText(jogo.Banco);
+        Assert.Contains("<PaisId>1</PaisId>", banco);
+        Assert.DoesNotMatch("<(EstadoId|CidadeId)>", banco);
     }
 
     [Fact]

@@ -130,6 +130,7 @@ public class EscreveCadastro : MonoBehaviour
                 if (_idModal.HasValue)
                 {
                     usuarioDados.PaisId = _idModal; //usuário recebe o valor inteiro do id do país
+                    usuarioDados.EstadoId = usuarioDados.CidadeId = null; //estado e cidade do país anterior não valem mais
                     SetarText(_modalItensPais[_idModal.Value], ref txtPais);
 					btEstado.interactable = !(_idModal > 0); //Se o id do país não for Brasil, impossibilite o acesso ao estado
 					btCidade.interactable = false;
@@ -142,6 +143,7 @@ public class EscreveCadastro : MonoBehaviour
                 if (_idModal.HasValue)
                 {
                     usuarioDados.EstadoId = _idModal; //usuário recebe o valor inteiro do id do estado
+                    usuarioDados.CidadeId = null; //a cidade do estado anterior não vale mais
                     SetarText(_modalItensEstado[_idModal.Value], ref txtUF);
 					btCidade.interactable = true;
 					ResetarText("Cidade", ref txtCidade);

@@ -320,7 +320,7 @@ public class XmlController : MonoBehaviour
 
             form.AddField("data", PlayerPrefs.GetString("PlayerSecureData"));
 
-            WWW www = new WWW("http://quizservice.example/webservices/WebService.asmx/PegaCategorias", form);
+            WWW www = new WWW("https://quizservice.example/webservices/WebService.asmx/PegaCategorias", form);
 
             float timer = 5f;
             while (!www.isDone && timer > 0)
@@ -379,7 +379,7 @@ public class XmlController : MonoBehaviour
                     form.AddField("categoriaId", Categorias[i].CategoriaId);
                     form.AddField("data", PlayerPrefs.GetString("PlayerSecureData"));
 
-                    WWW www = new WWW("http://quizservice.example/webservices/WebService.asmx/PegaQuestoes", form);
+                    WWW www = new WWW("https://quizservice.example/webservices/WebService.asmx/PegaQuestoes", form);
 
                     float timer = 5f;
                     while (!www.isDone && timer > 0)

@@ -18,7 +18,7 @@ public class GameController : MonoBehaviour
 	private static GameController _instance;
 	#region Const
 	
-	public const string WebServiceHost = "http://quiz.example/webservices/WebService.asmx/";
+	public const string WebServiceHost = "https://quiz.example/webservices/WebService.asmx/";
 	public const string PlayerDataKey = "PlayerSecureData";
 	public const string PlayerScoreKey = "PlayerScore";
 

@@ -244,7 +244,7 @@ public class EscreveCadastro : MonoBehaviour
 		WWWForm form = new WWWForm();
 		form.AddField("cadastro", V_Extension.Encrypt(V_Extension.XmlSerialize(usuarioDados), null));
         
-        WWW www = new WWW("http://servidor.example/webservices/WebService.asmx/CriaUsuario", form);
+        WWW www = new WWW("https://servidor.example/webservices/WebService.asmx/CriaUsuario", form);
         yield return www; 
         
         if (string.IsNullOrEmpty(www.error))

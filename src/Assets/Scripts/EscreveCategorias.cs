@@ -70,7 +70,7 @@ public class EscreveCategorias : MonoBehaviour
                 }
             }
 
-            float scrollSizeY = fullSize.y * (_buttonsCount / 2);
+            float scrollSizeY = fullSize.y * ((_buttonsCount + 1) / 2);
 
             if (scrollSizeY > rtHolderCategorias.sizeDelta.y)
                 rtHolderCategorias.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, scrollSizeY);

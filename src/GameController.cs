@@ -113,6 +113,7 @@ public class XmlController : MonoBehaviour
                 {
                     string foo = bar.Decrypt();
                     Profissoes = foo.XmlDeserialize<List<Profissao>>();
+                    Profissoes.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
                 {
@@ -171,6 +172,7 @@ public class XmlController : MonoBehaviour
                 {
                     string foo = bar.Decrypt();
                     Paises = foo.XmlDeserialize<List<Pais>>();
+                    Paises.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
                     LoadFalhou = true;
@@ -225,6 +227,7 @@ public class XmlController : MonoBehaviour
                 {
                     string foo = bar.Decrypt();
                     Estados = foo.XmlDeserialize<List<Estado>>();
+                    Estados.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
                     LoadFalhou = true;
@@ -279,6 +282,7 @@ public class XmlController : MonoBehaviour
                 {
                     string foo = bar.Decrypt();
                     Cidades = foo.XmlDeserialize<List<Cidade>>();
+                    Cidades.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
                     LoadFalhou = true;

@@ -91,7 +91,7 @@ public class EscreveResultados : MonoBehaviour
             maxWait--;
         }
 
-        if (maxWait < 1 || Input.location.status == LocationServiceStatus.Failed)
+        if (maxWait < 1 || Input.location.status != LocationServiceStatus.Running)
         {
             Debug.Log("Impossivel de se determinar a localizaçao...");
         }

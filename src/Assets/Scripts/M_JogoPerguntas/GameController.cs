@@ -194,6 +194,7 @@ public class GameController : MonoBehaviour
 					else
 					{
 						File.Delete (files[i]);
+						listaLogs.Add (null);
 					}
 				}
 			}

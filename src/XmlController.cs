@@ -107,12 +107,11 @@ public class XmlController : MonoBehaviour
             }
             else
             {
-                string bar = string.Empty;
+                string xmlEncrypted = string.Empty;
 
-                if (XmlHelper.LoadXML(path + "XML_Profissoes.xml", ref bar))
+                if (XmlHelper.LoadXML(path + "XML_Profissoes.xml", ref xmlEncrypted))
                 {
-                    string foo = bar.Decrypt();
-                    Profissoes = foo.XmlDeserialize<List<Profissao>>();
+                    Profissoes = xmlEncrypted.Decrypt().XmlDeserialize<List<Profissao>>();
                     Profissoes.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
@@ -166,12 +165,11 @@ public class XmlController : MonoBehaviour
             }
             else
             {
-                string bar = string.Empty;
+                string xmlEncrypted = string.Empty;
 
-                if (XmlHelper.LoadXML(path + "XML_Pais.xml", ref bar))
+                if (XmlHelper.LoadXML(path + "XML_Pais.xml", ref xmlEncrypted))
                 {
-                    string foo = bar.Decrypt();
-                    Paises = foo.XmlDeserialize<List<Pais>>();
+                    Paises = xmlEncrypted.Decrypt().XmlDeserialize<List<Pais>>();
                     Paises.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
@@ -221,12 +219,11 @@ public class XmlController : MonoBehaviour
             }
             else
             {
-                string bar = string.Empty;
+                string xmlEncrypted = string.Empty;
 
-                if (XmlHelper.LoadXML(path + "XML_Estado.xml", ref bar))
+                if (XmlHelper.LoadXML(path + "XML_Estado.xml", ref xmlEncrypted))
                 {
-                    string foo = bar.Decrypt();
-                    Estados = foo.XmlDeserialize<List<Estado>>();
+                    Estados = xmlEncrypted.Decrypt().XmlDeserialize<List<Estado>>();
                     Estados.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
@@ -276,12 +273,11 @@ public class XmlController : MonoBehaviour
             }
             else
             {
-                string bar = string.Empty;
+                string xmlEncrypted = string.Empty;
 
-                if (XmlHelper.LoadXML(path + "XML_Cidade.xml", ref bar))
+                if (XmlHelper.LoadXML(path + "XML_Cidade.xml", ref xmlEncrypted))
                 {
-                    string foo = bar.Decrypt();
-                    Cidades = foo.XmlDeserialize<List<Cidade>>();
+                    Cidades = xmlEncrypted.Decrypt().XmlDeserialize<List<Cidade>>();
                     Cidades.Sort((x, y) => string.Compare(x.Nome, y.Nome));
                 }
                 else
@@ -318,11 +314,11 @@ public class XmlController : MonoBehaviour
         GameController gc = GameController.GetInstance();
 
         #region Carregar as Categorias
-        if (GameController.GetInstance().SessaoDesatualizada || !File.Exists(path + "XML_Categorias.xml"))
+        if (gc.SessaoDesatualizada || !File.Exists(path + "XML_Categorias.xml"))
         {
             WWWForm form = new WWWForm();
 
-            form.AddField("data", PlayerPrefs.GetString("PlayerSecureData"));
+            form.AddField("data", PlayerPrefs.GetString(GameController.PlayerDataKey));
 
             WWW www = new WWW("https://quizservice.example/webservices/WebService.asmx/PegaCategorias", form);
 
@@ -339,8 +335,7 @@ public class XmlController : MonoBehaviour
 
                 if (data[0].Equals("OK"))
                 {
-                    string foo = data[1].Decrypt();
-                    Categorias = foo.XmlDeserialize<List<Categoria>>();
+                    Categorias = data[1].Decrypt().XmlDeserialize<List<Categoria>>();
                     XmlHelper.CreateXML(path, "XML_Categorias.xml", data[1]);
                 }
                 else
@@ -358,12 +353,11 @@ public class XmlController : MonoBehaviour
         }
         else
         {
-            string bar = string.Empty;
+            string xmlEncrypted = string.Empty;
 
-            if (XmlHelper.LoadXML(path + "XML_Categorias.xml", ref bar))
+            if (XmlHelper.LoadXML(path + "XML_Categorias.xml", ref xmlEncrypted))
             {
-                string foo = bar.Decrypt();
-                Categorias = foo.XmlDeserialize<List<Categoria>>();
+                Categorias = xmlEncrypted.Decrypt().XmlDeserialize<List<Categoria>>();
             }
             else
                 LoadFalhou = true;
@@ -381,7 +375,7 @@ public class XmlController : MonoBehaviour
                 {
                     WWWForm form = new WWWForm();
                     form.AddField("categoriaId", Categorias[i].CategoriaId);
-                    form.AddField("data", PlayerPrefs.GetString("PlayerSecureData"));
+                    form.AddField("data", PlayerPrefs.GetString(GameController.PlayerDataKey));
 
                     WWW www = new WWW("https://quizservice.example/webservices/WebService.asmx/PegaQuestoes", form);
 
@@ -420,12 +414,11 @@ public class XmlController : MonoBehaviour
                 }
                 else
                 {
-                    string bar = string.Empty;
+                    string xmlEncrypted = string.Empty;
 
-                    if (XmlHelper.LoadXML(path + "XML_Questoes_" + Categorias[i].CategoriaId + ".xml", ref bar))
+                    if (XmlHelper.LoadXML(path + "XML_Questoes_" + Categorias[i].CategoriaId + ".xml", ref xmlEncrypted))
                     {
-                        string foo = bar.Decrypt();
-                        QuestoesRaw.Add(foo);
+                        QuestoesRaw.Add(xmlEncrypted.Decrypt());
                     }
                     else
                     {

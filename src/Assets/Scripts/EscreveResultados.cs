@@ -80,7 +80,7 @@ public class EscreveResultados : MonoBehaviour
     {
         _escrevendo = true;
 
-        PersistentData playerData = V_Extension.XmlDeserialize<PersistentData>(PlayerPrefs.GetString("PlayerSecureData").Decrypt());
+        PersistentData playerData = V_Extension.XmlDeserialize<PersistentData>(PlayerPrefs.GetString(GameController.PlayerDataKey).Decrypt());
 
         _pesquisandoGPS = true;
         Input.location.Start(500f);

@@ -80,7 +80,7 @@ public class EscreveAbertura : MonoBehaviour
 		
 		if(_loadStatus == LoadStatus.carregando)
 		{
-			if(string.IsNullOrEmpty(PlayerPrefs.GetString("PlayerSecureData")))
+			if(string.IsNullOrEmpty(PlayerPrefs.GetString(GameController.PlayerDataKey)))
 			{
 				if(_cc.Conectado)
 				{

@@ -48,14 +48,14 @@ public class EscreveResultados : MonoBehaviour
 
         imgBarra.fillAmount = _alturaInicialBarra;
         _tempoBarra = 0f;
-        _limiteBarra = (float)_gc.TotalPontos / (float)_gc.MaximoPontos;
+        _limiteBarra = (float)_gc.TotalPontos / _gc.MaximoPontos;
         _ac.PlayEffect(_ac.sfxFinish);
         _starting = true;
 
         _respostasCertasNo = _gc.RespostasCertas.Count(x => x);
-        PlacarCategoria aux = _gc.PlacarUsuarioCategoria.lista.FirstOrDefault(x => x.CategoriaId == _gc.CategoriaId);
-        if (aux != null)
-            _maiorPlacar = Mathf.Max(_gc.TotalPontos, aux.Placar);
+        PlacarCategoria placar = _gc.PlacarUsuarioCategoria.lista.FirstOrDefault(x => x.CategoriaId == _gc.CategoriaId);
+        if (placar != null)
+            _maiorPlacar = Mathf.Max(_gc.TotalPontos, placar.Placar);
         else
             _maiorPlacar = _gc.TotalPontos;
 

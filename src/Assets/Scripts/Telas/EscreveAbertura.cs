@@ -28,10 +28,10 @@ public class EscreveAbertura : MonoBehaviour
 		}
 	}
 	
-	private void EscreveMensangem(string mensangem)
+	private void EscreveMensagem(string mensagem)
 	{	
-		txtMensagem.text = mensangem;
-		Debug.Log(mensangem);
+		txtMensagem.text = mensagem;
+		Debug.Log(mensagem);
 	}
 	
 	public void Init()
@@ -72,7 +72,7 @@ public class EscreveAbertura : MonoBehaviour
 
 		txtMensagem.gameObject.SetActive(true);
 		
-		EscreveMensangem("Testando conexão com a internet");
+		EscreveMensagem("Testando conexão com a internet");
 		_cc.TestaConexao();
 		
 		while (_cc.Testando)
@@ -89,12 +89,12 @@ public class EscreveAbertura : MonoBehaviour
 				else
 				{
 					_loadStatus = LoadStatus.erroConexao;
-					EscreveMensangem("Não foi possível se conectar com a internet...");
+					EscreveMensagem("Não foi possível se conectar com a internet...");
 				}
 			}
 			else if(_cc.Conectado)
 			{
-				EscreveMensangem("Validando usuário...");
+				EscreveMensagem("Validando usuário...");
 				StartCoroutine(_gc.VerificaUsuario());
 				
 				while (_gc.VerificandoUsuario)
@@ -102,7 +102,7 @@ public class EscreveAbertura : MonoBehaviour
 				
 				if(_gc.UsuarioValidado)
 				{
-					EscreveMensangem("Validando sessão...");
+					EscreveMensagem("Validando sessão...");
 					StartCoroutine(_gc.VerificaSessao());
 
 					while (_gc.VerificandoSessao)
@@ -113,12 +113,12 @@ public class EscreveAbertura : MonoBehaviour
           				if (_gc.ErroNoServidor)
               			{
               				_loadStatus = LoadStatus.erroConexao;
-							EscreveMensangem("Erro ao tentar conectar com o servidor (1)...");
+							EscreveMensagem("Erro ao tentar conectar com o servidor (1)...");
                   		}
 						else
 						{
               				_loadStatus = LoadStatus.erroSessao;
-							EscreveMensangem("A sessao expirou...");
+							EscreveMensagem("A sessao expirou...");
 						}
 					}
 				}
@@ -127,12 +127,12 @@ public class EscreveAbertura : MonoBehaviour
 					if (_gc.ErroNoServidor)
                   	{
 						_loadStatus = LoadStatus.erroConexao;
-						EscreveMensangem("Erro ao tentar conectar com o servidor (2)...");
+						EscreveMensagem("Erro ao tentar conectar com o servidor (2)...");
                   	}
 					else
 					{
 						_loadStatus = LoadStatus.erroLogin;
-						EscreveMensangem("Realize o login para prosseguir");
+						EscreveMensagem("Realize o login para prosseguir");
 					}
 				}
 			}
@@ -140,7 +140,7 @@ public class EscreveAbertura : MonoBehaviour
 	    
         if ((_loadStatus == LoadStatus.erroLogin) || (_loadStatus == LoadStatus.erroSessao))
         {
-			EscreveMensangem("Atualizando arquivos de cadastro...");
+			EscreveMensagem("Atualizando arquivos de cadastro...");
             _xc.RecarregaArquivosCadastro();
 			
 			while (!_xc.LoadCadastroCompleto)
@@ -149,17 +149,17 @@ public class EscreveAbertura : MonoBehaviour
 			if(_xc.LoadFalhou)
 			{
 				_loadStatus = LoadStatus.erroDownload;
-				EscreveMensangem("Não foi possível carregar os arquivos necessários...");
+				EscreveMensagem("Não foi possível carregar os arquivos necessários...");
 			}
 			else if(_loadStatus == LoadStatus.erroSessao)
 			{
-              	EscreveMensangem("A sessao expirou...");
+              	EscreveMensagem("A sessao expirou...");
 			}
         }
         
 		if(_loadStatus == LoadStatus.carregando)
 		{
-			EscreveMensangem("Atualizando arquivos...");
+			EscreveMensagem("Atualizando arquivos...");
 			_xc.RecarregaArquivosJogo();
 		
 			while (!_xc.LoadJogoCompleto)
@@ -168,13 +168,13 @@ public class EscreveAbertura : MonoBehaviour
 			if(_xc.LoadFalhou)
 			{
 				_loadStatus = LoadStatus.erroDownload;
-				EscreveMensangem("Não foi possível carregar os arquivos necessários...");
+				EscreveMensagem("Não foi possível carregar os arquivos necessários...");
 			}
 		}
 		
 		if(_loadStatus == LoadStatus.carregando)
 		{
-            EscreveMensangem("Baixando as pontuações...");
+            EscreveMensagem("Baixando as pontuações...");
             StartCoroutine(_gc.PegaPlacarUsuario());
 			
             while (_gc.PegandoPlacar)
@@ -183,7 +183,7 @@ public class EscreveAbertura : MonoBehaviour
 		
 		if (_loadStatus == LoadStatus.carregando && _cc.Conectado)
         {
-			EscreveMensangem("Enviando arquivos cacheados...");
+			EscreveMensagem("Enviando arquivos cacheados...");
             StartCoroutine(_gc.EnviaResultados(null));
 			
             while (_gc.EnviandoResultados)
@@ -192,7 +192,7 @@ public class EscreveAbertura : MonoBehaviour
 		
 		if (_loadStatus == LoadStatus.carregando && _gc.PlacarDesatualizado)
         {
-			EscreveMensangem("Atualizando placar...");
+			EscreveMensagem("Atualizando placar...");
             StartCoroutine(_gc.AtualizaPlacarUsuario());
 			
             while (_gc.AtualizandoPlacar)

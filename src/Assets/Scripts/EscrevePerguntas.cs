@@ -76,8 +76,8 @@ public class EscrevePerguntas : MonoBehaviour
         _answered = false;
         _combo = _perguntaAtual = _gc.TempoTotal = _gc.ComboMax = _gc.TotalPontos = 0;
         _tempoBonus = _tempoTotal = 0;
-        _gc.RespostasCertas = new bool[11];
-        _gc.RespostasId = new int[11];
+        _gc.RespostasCertas = new bool[NUMERO_DE_QUESTOES];
+        _gc.RespostasId = new int[NUMERO_DE_QUESTOES];
         _gc.CategoriaId = _xc.Categorias[_xc.CategoriaAtual].CategoriaId;
         _delay = _delayMax;
         _tempo = TEMPO_QUESTAO;
@@ -89,10 +89,10 @@ public class EscrevePerguntas : MonoBehaviour
         goAfterAns.SetActive(false);
 
         txtCategoria.text = _nomeCategoria;
-        txtQuestaoNo.text = "0 / " + PONTOS_TEMPO;
+        txtQuestaoNo.text = "0 / " + (NUMERO_DE_QUESTOES - 1);
         txtPontos.text = "0 pts.";
         txtQuestao.text = string.Empty;
-        imgTempo.fillAmount = _tempo / 30f;
+        imgTempo.fillAmount = _tempo / TEMPO_QUESTAO;
 
         for (int i = 0; i < NUMERO_DE_RESPOSTAS; i++)
             _txtRespostas[i].text = string.Empty;
@@ -113,16 +113,16 @@ public class EscrevePerguntas : MonoBehaviour
         List<int> questoesId = new List<int>();
         for (int i = 0; i < _xc.QuestoesCategoriaAtual.Count; i++)
             questoesId.Add(_xc.QuestoesCategoriaAtual[i].QuestaoId);
-        _questoesSelecionadas = new Questao[11];
-        _gc.QuestoesId = new int[11];
+        _questoesSelecionadas = new Questao[NUMERO_DE_QUESTOES];
+        _gc.QuestoesId = new int[NUMERO_DE_QUESTOES];
         for (int i = 0; i < NUMERO_DE_QUESTOES; i++)
         {
             int indiceQuestao = i + 1 < NUMERO_DE_QUESTOES ? UnityEngine.Random.Range(0, questoesId.Count) : UnityEngine.Random.Range(0, _xc.QuestoesBonus.Count);
-            Questao indiceAux = i + 1 < NUMERO_DE_QUESTOES ? _xc.QuestoesCategoriaAtual.Single(x => x.QuestaoId == questoesId[indiceQuestao]) : _xc.QuestoesBonus[indiceQuestao];
+            Questao questao = i + 1 < NUMERO_DE_QUESTOES ? _xc.QuestoesCategoriaAtual.Single(x => x.QuestaoId == questoesId[indiceQuestao]) : _xc.QuestoesBonus[indiceQuestao];
             if (i + 1 >= NUMERO_DE_QUESTOES)
                 questaoBonusId = indiceQuestao;
-            _questoesSelecionadas[i] = indiceAux.Copy();
-            _gc.QuestoesId[i] = indiceAux.QuestaoId;
+            _questoesSelecionadas[i] = questao.Copy();
+            _gc.QuestoesId[i] = questao.QuestaoId;
             if (i + 1 < NUMERO_DE_QUESTOES)
                 questoesId.RemoveAt(indiceQuestao);
             List<RespostaTemp> randomAux = new List<RespostaTemp>();
@@ -154,7 +154,7 @@ public class EscrevePerguntas : MonoBehaviour
             _txtRespostas[i].text = _questoesSelecionadas[_perguntaAtual].Resposta[i];
             _imgBtRespostas[i].sprite = buttons[0];
         }
-        txtQuestaoNo.text = (_perguntaAtual + 1) + " / " + PONTOS_TEMPO;
+        txtQuestaoNo.text = (_perguntaAtual + 1) + " / " + (NUMERO_DE_QUESTOES - 1);
     }
 
     void Update()
@@ -179,7 +179,7 @@ public class EscrevePerguntas : MonoBehaviour
                 return;
         }
         else
-            if (_perguntaAtual < 10) /* Caso contrário conta o tempo que usou pra terminar no final */
+            if (_perguntaAtual < NUMERO_DE_QUESTOES - 1) /* Caso contrário conta o tempo que usou pra terminar no final */
                 _tempoTotal += Time.deltaTime;
         /* Caso já tenha sido respondida a pergunta */
         if (_answered)
@@ -190,14 +190,14 @@ public class EscrevePerguntas : MonoBehaviour
             else
             {
                 /* Se já não for a última pergunta */
-                if (_perguntaAtual + 1 < 11)
+                if (_perguntaAtual + 1 < NUMERO_DE_QUESTOES)
                 {
                     _perguntaAtual++;
                     goAfterAns.SetActive(false);
                     goFadeResposta.SetActive(false);
-                    if (_perguntaAtual < 10)
+                    if (_perguntaAtual < NUMERO_DE_QUESTOES - 1)
                     {
-                        txtQuestaoNo.text = (_perguntaAtual + 1) + " / " + PONTOS_TEMPO;
+                        txtQuestaoNo.text = (_perguntaAtual + 1) + " / " + (NUMERO_DE_QUESTOES - 1);
                         txtQuestao.text = _questoesSelecionadas[_perguntaAtual].Pergunta;
                         for (int i = 0; i < btRespostas.Length; i++)
                         {
@@ -227,7 +227,7 @@ public class EscrevePerguntas : MonoBehaviour
                 else /* Caso contrário vai pra tela final */
                 {
                     _gc.TempoTotal = (int)_tempoTotal;
-                    _gc.TempoMedio = _tempoTotal / (11 - 1);
+                    _gc.TempoMedio = _tempoTotal / (NUMERO_DE_QUESTOES - 1);
 
                     _gc.SetaTela(TelasEnum.Resultados);
                 }
@@ -238,10 +238,10 @@ public class EscrevePerguntas : MonoBehaviour
             /* Se ainda não chegou no tempo máximo de perguntas, conta o tempo */
             if (_tempo > 0)
             {
-                if (_perguntaAtual < PONTOS_TEMPO)
+                if (_perguntaAtual < NUMERO_DE_QUESTOES - 1)
                 {
                     _tempo -= Time.deltaTime;
-                    imgTempo.fillAmount = _tempo / 30f;
+                    imgTempo.fillAmount = _tempo / TEMPO_QUESTAO;
                 }
             }
             else /* Caso posíso, envia resposta como -1 (timeout) */
@@ -274,7 +274,7 @@ public class EscrevePerguntas : MonoBehaviour
                 _gc.ComboMax = _combo;
             int bonusTempoResposta = Mathf.FloorToInt(_tempo + 1) * PONTOS_TEMPO;
 
-            if (_perguntaAtual < PONTOS_TEMPO)
+            if (_perguntaAtual < NUMERO_DE_QUESTOES - 1)
                 bonusTempoResposta += (_combo - 1) * PONTOS_COMBO;
             else /* Fixo caso seja a pergunta bonus */
                 bonusTempoResposta = PONTO_BONUS;

@@ -110,11 +110,11 @@ public class GameController : MonoBehaviour
 		}
 		SetaTela (TelasEnum.Abertura);
 		MaximoPontos = 3300;
-		for (int i = 0; i < 10; i++)
+		for (int i = 0; i < EscrevePerguntas.NUMERO_DE_QUESTOES - 1; i++)
 		{
-			MaximoPontos += i * 50;
+			MaximoPontos += i * EscrevePerguntas.PONTOS_COMBO;
 		}
-		MaximoPontos += 250;
+		MaximoPontos += EscrevePerguntas.PONTO_BONUS;
 	} 
 
 	#region verificação de atualização do código

@@ -477,10 +477,7 @@ public class GameController : MonoBehaviour
 			 senha = _senhaEncrypted
 		};
 
-		string ser = data.XmlSerialize<LoginData>();
-		string encr = V_Lib.V_Extension.Encrypt (ser);
-
-		form.AddField ("data", encr);
+		form.AddField ("data", data.XmlSerialize<LoginData>().Encrypt ());
 		WWW www = new WWW (WebServiceHost + "VerificaLogin", form);
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
@@ -591,9 +588,7 @@ public class GameController : MonoBehaviour
 			PlacarUsuarioCategoria = placaresBaixados;
 			if (placarBaixado || placarCriado)
 			{
-				string s = PlacarUsuarioCategoria.XmlSerialize<PlacarCategoriaList>();
-				string cr = s.Encrypt();
-				PlayerPrefs.SetString (PlayerScoreKey, cr);
+				PlayerPrefs.SetString (PlayerScoreKey, PlacarUsuarioCategoria.XmlSerialize<PlacarCategoriaList>().Encrypt ());
 			}
 			Toast("Placar Atualizado!");
 		}
